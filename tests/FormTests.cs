@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using CANculator.CAN;
+using Xunit;
+
+// The forms read and write Settings.xml in the working directory, which the tests change.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CANculator.Tests
+{
+    public class FormTests : IDisposable
+    {
+        private readonly string previousDirectory = Environment.CurrentDirectory;
+        private readonly string directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+        public FormTests()
+        {
+            Directory.CreateDirectory(directory);
+            Environment.CurrentDirectory = directory;
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = previousDirectory;
+            Directory.Delete(directory, true);
+        }
+
+        private static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
+        private static void Fill(MainForm form)
+        {
+            Find<ComboBox>(form, "comboBox_mcu").SelectedIndex = (int)MCUtypes.ARMSTM;
+            Find<ComboBox>(form, "comboBox_network").SelectedIndex = 0;
+            Find<TextBox>(form, "textBox_mcuFreq").Text = "16";
+            Find<TextBox>(form, "textBox_canBaudRate").Text = "500000";
+            Find<TextBox>(form, "textBox_busLength").Text = "20";
+            Find<Button>(form, "button_calculate").PerformClick();
+        }
+
+        [Fact]
+        public void CalculateListsTheCalculatorsCandidates()
+        {
+            Settings settings = new Settings();
+            settings.SetDefaultParams();
+            settings.NetworkType = 0;
+            NetworkProperties net = new NetworkProperties();
+            net.SetNetworkProperties(16, 500000, 5, 150, 0.1m, 20);
+            Calculator calculator = new Calculator();
+            calculator.Calculate(net, MCUtypes.ARMSTM, settings);
+            calculator.ApplyCANProtocol();
+            calculator.FilterCANResults();
+
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                Fill(form);
+
+                DataGridView grid = Find<DataGridView>(form, "dataGridView_results");
+                Assert.Equal(
+                    calculator.CanList.Select(cd => Tuple.Create(cd.NBT, cd.Tseg1, cd.SJW, cd.BRP)),
+                    grid.Rows.Cast<DataGridViewRow>().Select(row => (CANData)row.DataBoundItem)
+                        .Select(cd => Tuple.Create(cd.NBT, cd.Tseg1, cd.SJW, cd.BRP)));
+            }
+        }
+
+        [Fact]
+        public void SettingsAreSavedAfterCalculateAndShownAtTheNextStart()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                Assert.Equal(-1, Find<ComboBox>(form, "comboBox_mcu").SelectedIndex);
+                Assert.Equal("-1", Find<TextBox>(form, "textBox_mcuFreq").Text);
+                Assert.Equal("200000", Find<TextBox>(form, "textBox_canBaudRate").Text);
+                Fill(form);
+            }
+            Assert.True(File.Exists("Settings.xml"));
+
+            using (MainForm form = new MainForm())
+            {
+                Assert.Equal((int)MCUtypes.ARMSTM, Find<ComboBox>(form, "comboBox_mcu").SelectedIndex);
+                Assert.Equal(0, Find<ComboBox>(form, "comboBox_network").SelectedIndex);
+                Assert.Equal("16", Find<TextBox>(form, "textBox_mcuFreq").Text);
+                Assert.Equal("500000", Find<TextBox>(form, "textBox_canBaudRate").Text);
+                Assert.Equal("20", Find<TextBox>(form, "textBox_busLength").Text);
+            }
+        }
+
+        [Fact]
+        public void AboutLoadsItsBackgroundFromTheResource()
+        {
+            using (About about = new About())
+                Assert.NotNull(about.BackgroundImage);
+        }
+    }
+}
