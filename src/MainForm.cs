@@ -12,7 +12,6 @@ namespace CANculator
 	/// </summary>
 	public class MainForm : Form
 	{
-		private System.ComponentModel.IContainer components;
 		private Label label1;
 		private Label label2;
 		private Label label3;
@@ -107,21 +106,6 @@ namespace CANculator
 		{
 			using (About about = new About())
 				about.ShowDialog(this);
-		}
-
-		/// <summary>
-		/// Clean up any resources being used.
-		/// </summary>
-		protected override void Dispose(bool disposing)
-		{
-			if (disposing)
-			{
-				if (components != null)
-				{
-					components.Dispose();
-				}
-			}
-			base.Dispose(disposing);
 		}
 
 		#region Windows Form Designer generated code

@@ -6,7 +6,7 @@ namespace CANculator.Tests
 {
     public class CalculatorTests
     {
-        private static Calculator Run(MCUtypes mcu, decimal mcuFreq, int canBaudRate, int busLength,
+        internal static Calculator Run(MCUtypes mcu, decimal mcuFreq, int canBaudRate, int busLength,
             decimal maxOscTolerance = 0.1m, int networkType = 0, bool filter = true)
         {
             Settings settings = new Settings();

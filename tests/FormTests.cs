@@ -45,15 +45,7 @@ namespace CANculator.Tests
         [Fact]
         public void CalculateListsTheCalculatorsCandidates()
         {
-            Settings settings = new Settings();
-            settings.SetDefaultParams();
-            settings.NetworkType = 0;
-            NetworkProperties net = new NetworkProperties();
-            net.SetNetworkProperties(16, 500000, 5, 150, 0.1m, 20);
-            Calculator calculator = new Calculator();
-            calculator.Calculate(net, MCUtypes.ARMSTM, settings);
-            calculator.ApplyCANProtocol();
-            calculator.FilterCANResults();
+            Calculator calculator = CalculatorTests.Run(MCUtypes.ARMSTM, 16, 500000, 20);
 
             using (MainForm form = new MainForm())
             {
