@@ -94,9 +94,9 @@ namespace CANculator
 			calculator.Calculate(settings.CANNetworkParameters, (MCUtypes)settings.Device, settings);
 			calculator.ApplyCANProtocol();
 			calculator.FilterCANResults();
-			// The calculator refills the same list, so the grid is unbound first to show it anew.
-			dataGridView_results.DataSource = null;
-			dataGridView_results.DataSource = calculator.CanList;
+			// The calculator refills the same list, so a copy is bound: the same list again would
+			// keep its old row position, past the end of a shorter result.
+			dataGridView_results.DataSource = calculator.CanList.ToArray();
 
 			using (StreamWriter writer = new StreamWriter(settings.Filename))
 				new XmlSerializer(typeof(Settings)).Serialize(writer, settings);

@@ -40,6 +40,17 @@ namespace CANculator.Tests
             });
         }
 
+        // Both give 24 time quanta per bit at 500000 bit/s, as the dsPIC's BRP counts two clock
+        // cycles.
+        [Theory]
+        [InlineData(MCUtypes.ARMSTM, 12)]
+        [InlineData(MCUtypes.dsPIC, 24)]
+        public void CalculateTakesTheNearestPrescaler(MCUtypes mcu, int mcuFreq)
+        {
+            Assert.All(Run(mcu, mcuFreq, 500000, 20, filter: false).CanList,
+                cd => Assert.True(System.Math.Abs(24m / cd.NBT - cd.BRP) <= 0.5m));
+        }
+
         [Theory]
         [InlineData(16, 13, 1, true)]
         [InlineData(9, 4, 3, true)]
@@ -95,7 +106,8 @@ namespace CANculator.Tests
 
             Assert.NotEmpty(full.CanList);
             Assert.All(full.CanList, cd => Assert.Equal(16, cd.BRP * cd.NBT));
-            Assert.Empty(halved.CanList);
+            Assert.NotEmpty(halved.CanList);
+            Assert.All(halved.CanList, cd => Assert.Equal(8, cd.BRP * cd.NBT));
         }
     }
 }

@@ -45,14 +45,18 @@ namespace CANculator.Tests
         [Fact]
         public void CalculateListsTheCalculatorsCandidates()
         {
-            Calculator calculator = CalculatorTests.Run(MCUtypes.ARMSTM, 16, 500000, 20);
+            Calculator calculator = CalculatorTests.Run(MCUtypes.ARMSTM, 12, 500000, 20);
 
             using (MainForm form = new MainForm())
             {
                 form.Show();
                 Fill(form);
-
+                // The last row of the 16 MHz result lies past the end of the 12 MHz one.
                 DataGridView grid = Find<DataGridView>(form, "dataGridView_results");
+                grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells[0];
+                Find<TextBox>(form, "textBox_mcuFreq").Text = "12";
+                Find<Button>(form, "button_calculate").PerformClick();
+
                 Assert.Equal(
                     calculator.CanList.Select(cd => Tuple.Create(cd.NBT, cd.Tseg1, cd.SJW, cd.BRP)),
                     grid.Rows.Cast<DataGridViewRow>().Select(row => (CANData)row.DataBoundItem)

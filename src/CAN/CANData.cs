@@ -139,14 +139,14 @@ namespace CANculator.CAN
                 if(this.mcuType == MCUtypes.ARMSTELLARIS ||
                     this.mcuType == MCUtypes.AVR ||
                         this.mcuType == MCUtypes.ARMSTM)
-                    brp = Math.Round(mcuFreq * 1000000 / (this.nbt * canBaudRate) + ((decimal)5 / (decimal)(10)));
+                    brp = Math.Max(1, Math.Floor(mcuFreq * 1000000 / (this.nbt * canBaudRate) + ((decimal)5 / (decimal)(10))));
                 else
                 {
                     // The halved clock also feeds the bit rate below, because mcuFreq itself is
                     // changed.
                     if (this.mcuType == MCUtypes.dsPIC && settings.NetworkType == 2)
                         mcuFreq /= 2;
-                    brp = Math.Round((mcuFreq * 1000000 / (this.nbt * canBaudRate)) / 2 + ((decimal)5 / (decimal)(10)));
+                    brp = Math.Max(1, Math.Floor((mcuFreq * 1000000 / (this.nbt * canBaudRate)) / 2 + ((decimal)5 / (decimal)(10))));
                 }
 
                 // The real rate comes from the rounded prescaler. For example, 16 MHz with BRP 2
