@@ -38,19 +38,15 @@ namespace CANculator.CAN
         {
             canList.Clear();
             net = networkProperties;
-            // 18 NBT values × 15 × 4 SJW values gives 1080 candidates per run.
+            // 18 NBT values × 15 tseg1 values × 4 SJW values gives 1080 candidates per run.
             for (int nbt = 25; nbt >= 8; nbt--) //number of Time Quanta
             {
-                for (int brp = 16; brp >= 2; brp--)
+                for (int tseg1 = 16; tseg1 >= 2; tseg1--)
                 {
-                    for (int i = 1; i <= 4; i++) //sjw
+                    for (int sjw = 1; sjw <= 4; sjw++)
                     {
-                        int p_nbt = nbt;
-                        // The loop counter named brp is passed to CANData as tseg1. The prescaler
-                        // itself is worked out inside CANData from the clock.
-                        int p_tseg1 = brp;
-                        int p_sjw = i;
-                        CANData cd = new CANData(p_nbt, p_tseg1, p_sjw, net.CANBaudRate, net.MCUFreq, mcuType, settings);
+                        // The prescaler is worked out inside CANData from the clock.
+                        CANData cd = new CANData(nbt, tseg1, sjw, net.CANBaudRate, net.MCUFreq, mcuType, settings);
                         canList.Add(cd);
                     }
                 }
