@@ -133,20 +133,20 @@ namespace CANculator.CAN
                 maxOscTolerance = Math.Round(CalculateMaxOscTolerance(), 2);
                 // Result is in microseconds. At 500000 bit/s, NBT 16 and length 11 it is 11 /
                 // 8,000,000 s = 1.375 µs, which rounds to 1.38.
-                maxPhysicalDelay = 1 / (decimal)(canBaudRate * this.nbt) * (decimal)prop_seg_len * 1000000;
+                maxPhysicalDelay = 1 / (decimal)(canBaudRate * this.nbt) * prop_seg_len * 1000000;
                 maxPhysicalDelay = Math.Round(maxPhysicalDelay, 2);
 
                 if(this.mcuType == MCUtypes.ARMSTELLARIS ||
                     this.mcuType == MCUtypes.AVR ||
                         this.mcuType == MCUtypes.ARMSTM)
-                    brp = Math.Max(1, Math.Floor(mcuFreq * 1000000 / (this.nbt * canBaudRate) + ((decimal)5 / (decimal)(10))));
+                    brp = Math.Max(1, Math.Floor(mcuFreq * 1000000 / (this.nbt * canBaudRate) + 0.5m));
                 else
                 {
                     // The halved clock also feeds the bit rate below, because mcuFreq itself is
                     // changed.
                     if (this.mcuType == MCUtypes.dsPIC && settings.NetworkType == 2)
                         mcuFreq /= 2;
-                    brp = Math.Max(1, Math.Floor((mcuFreq * 1000000 / (this.nbt * canBaudRate)) / 2 + ((decimal)5 / (decimal)(10))));
+                    brp = Math.Max(1, Math.Floor((mcuFreq * 1000000 / (this.nbt * canBaudRate)) / 2 + 0.5m));
                 }
 
                 // The real rate comes from the rounded prescaler. For example, 16 MHz with BRP 2
@@ -172,9 +172,9 @@ namespace CANculator.CAN
         /// </summary>
         private decimal CalculateMaxOscTolerance()
         {
-            decimal reesult1 = Math.Min(phase_seg1, tseg2) / (decimal)(2 * (13 * nbt - tseg2));
-            decimal result2 = ((decimal)sjw / (decimal)(20 * nbt));
-            decimal res = Math.Min(reesult1, result2);
+            decimal result1 = Math.Min(phase_seg1, tseg2) / (decimal)(2 * (13 * nbt - tseg2));
+            decimal result2 = (decimal)sjw / (20 * nbt);
+            decimal res = Math.Min(result1, result2);
             res *= 100;
             return res;
         }

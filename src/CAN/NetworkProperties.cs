@@ -71,10 +71,10 @@ namespace CANculator.CAN
             this.propagationDelay = propagationDelay;
             // Round trip in seconds of cable delay times bus length plus the propagation delay.
             // For example, 40 × 5 ns plus 150 ns doubled gives 700 ns.
-            reqPropDelay = 2 * ((decimal)this.busLength * this.lineCableDelay * (decimal)(Math.Pow(10, -9))
-               + (decimal)this.propagationDelay * (decimal)(Math.Pow(10, -9)));
+            reqPropDelay = 2 * (this.busLength * this.lineCableDelay * (decimal)(Math.Pow(10, -9))
+               + this.propagationDelay * (decimal)(Math.Pow(10, -9)));
             // Adds a 10% margin, so 700 ns becomes 770 ns.
-            reqPropDelay += reqPropDelay * ((decimal)1 / (decimal)(10));
+            reqPropDelay += reqPropDelay * 0.1m;
 
         }
     }

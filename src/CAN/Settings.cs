@@ -32,7 +32,7 @@ namespace CANculator.CAN
             CANNetworkParameters = new NetworkProperties();
             // Clock and bus length start at -1 as unset, with 200000 bit/s, 5 ns, 150 ns and a
             // tolerance of 0.1.
-            CANNetworkParameters.SetNetworkProperties(-1, 200000, 5, 150, (decimal)1 / (decimal)10, -1);
+            CANNetworkParameters.SetNetworkProperties(-1, 200000, 5, 150, 0.1m, -1);
         }
         /// <summary>
         /// Sets the CAN settings parameters.
